@@ -1,0 +1,31 @@
+namespace ObjectionApp
+{
+    public static partial class MauiProgram
+    {
+        [Serializable]
+        private sealed class MauiServiceConfigurator
+        {
+            public static Action<IFontCollection>? FontsInitializer;
+            public static Action<IEssentialsBuilder>? EssentialsInitializer;
+            public static readonly MauiServiceConfigurator Instance = new();
+
+            /// <summary>
+            /// The second argument is the alias that XAML FontFamily refers to. The file must be
+            /// among the app's font resources.
+            /// </summary>
+            internal void AddAppFonts(IFontCollection fonts)
+            {
+                fonts.AddFont("OpenSans-Regular.ttf", "OpenSansRegular");
+                fonts.AddFont("OpenSans-Semibold.ttf", "OpenSansSemibold");
+            }
+
+            /// <summary>
+            /// Enables the version-tracking queries, such as first launch and previous version.
+            /// </summary>
+            internal void RegisterEssentials(IEssentialsBuilder essentials)
+            {
+                essentials.UseVersionTracking();
+            }
+        }
+    }
+}

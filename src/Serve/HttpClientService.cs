@@ -1,0 +1,61 @@
+using System.Net.Http.Json;
+using System;
+using System.Text.Json;
+using ObjectionApp.Model;
+using Microsoft.Maui.Networking;
+
+namespace ObjectionApp.Serve
+{
+	public class HttpClientService
+	{
+		/// <summary>
+		/// One shared static client reuses connections across calls instead of opening sockets per
+		/// request.
+		/// </summary>
+		static HttpClient sharedClient = new()
+		{
+			BaseAddress = new Uri("https://api.objection-server.example"),
+		};
+
+		// 请求“版本模块”
+		public static async Task<ObjectionVersionModel> GetVersionAsync()
+		{
+			// Only HttpRequestException, including non-success status from
+			// EnsureSuccessStatusCode, becomes null; a JSON error or timeout still propagates to
+			// the caller.
+			try
+			{
+				using HttpResponseMessage countResponse = await sharedClient.GetAsync("objectionapp/getversion");
+				countResponse.EnsureSuccessStatusCode();
+				string jsonContent1 = await countResponse.Content.ReadAsStringAsync();
+				// Deserialize can also return null when the body is the JSON literal null.
+				ObjectionVersionModel VersionModel = JsonSerializer.Deserialize<ObjectionVersionModel>(jsonContent1);
+				return VersionModel;
+			}
+			catch (HttpRequestException)
+			{
+				return null;
+			}
+		}
+
+		// 请求“Total”模块
+		public static async Task<ObjectionTotalModel> Addtotalinstalled()
+		{
+			// Each successful call asks the server to count one more install.
+			try
+			{
+				using HttpResponseMessage countResponse = await sharedClient.GetAsync("objectionapp/addtotalinstalled");
+				countResponse.EnsureSuccessStatusCode();
+				string jsonContent = await countResponse.Content.ReadAsStringAsync();
+				ObjectionTotalModel aimaInstalledCount = JsonSerializer.Deserialize<ObjectionTotalModel>(jsonContent);
+				return aimaInstalledCount;
+			}
+			catch (HttpRequestException)
+			{
+				return null;
+			}
+		}
+
+	}
+
+}

@@ -1,7 +1,34 @@
+using CommunityToolkit.Maui;
+using ObjectionApp.Model;
+using ObjectionApp.Service;
+using ObjectionApp.View;
+using ObjectionApp.ViewModel;
+
 namespace ObjectionApp
 {
     public static partial class MauiProgram
     {
+        public static MauiApp CreateMauiApp()
+        {
+            var builder = MauiApp.CreateBuilder();
+            builder
+                .UseMauiApp<App>()
+                .UseMauiCommunityToolkit()
+                .UseMauiCommunityToolkitMediaElement()
+                .ConfigureFonts(MauiServiceConfigurator.Instance.AddAppFonts)
+                .ConfigureEssentials(MauiServiceConfigurator.Instance.RegisterEssentials);
+
+            builder.Services.AddSingleton<ObjectionStateModel>();
+            builder.Services.AddSingleton<ObjectionViewModel>();
+            builder.Services.AddSingleton<PauseViewModel>();
+            builder.Services.AddSingleton<FileHelperService>();
+            builder.Services.AddSingleton<ObjectionPage>();
+            builder.Services.AddTransient<PausePage>();
+            builder.Services.AddTransient<SettingsPage>();
+
+            return builder.Build();
+        }
+
         [Serializable]
         private sealed class MauiServiceConfigurator
         {

@@ -68,4 +68,11 @@ public partial class SettingsTextControl : ContentView
     }
 
     #endregion CardProperties
+
+    /// <summary>
+    /// Raised when the control is tapped.
+    /// </summary>
+    public event EventHandler<TappedEventArgs> GridTapped;
+
+    void Grid_Tapped(object sender, TappedEventArgs e) => GridTapped?.Invoke(this, e);
 }

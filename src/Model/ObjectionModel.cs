@@ -1,9 +1,8 @@
 using System.Net.Http;
 using System.Text.Json;
-using ObjectionApp.ViewModels;
 namespace ObjectionApp.Model
 {
-	public class ObjectionModel
+	public class ObjectionStateModel
 	{
 
 		public string currentVersion { get; set; } = "10";
@@ -21,16 +20,27 @@ namespace ObjectionApp.Model
 		// 自定义语音路径
 		public string customVoice { get; set; }
 		// 背景音乐路径
-		public string customBGM { get; set; }
+		public string customBgm { get; set; }
+
+		public bool appStart { get; set; }
+		public int roleSet { get; set; }
+		public int roleLanguageState { get; set; }
+		public int voiceStyleState { get; set; }
+		public int bgmSetState { get; set; }
+		public int objectionPlayingState { get; set; }
+		//是否替换显示文本
+		public bool replaceText { get; set; }
 
 		/// <summary>
 		/// Every construction writes currentVersion to preferences, so the stored value always
 		/// matches this build's default.
 		/// </summary>
-		public ObjectionModel(){
+		public ObjectionStateModel(){
 			Preferences.Set("CurrentVersion", currentVersion);
-			// The shake-to-switch-image option defaults to on until the user saves a value.
-			allowShakeImage = Preferences.Get("AllowShakeImage", true);
+			// Read with the same default as the "禁用抖动特效" switch on SettingsPage, so a fresh
+			// install shakes the bubble and shows the switch off.
+			allowShakeImage = Preferences.Get("AllowShakeImage", false);
+			replaceText = Preferences.Get("ReplaceText", false);
 		}
 		
 	}

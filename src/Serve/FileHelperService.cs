@@ -1,6 +1,6 @@
 using Microsoft.Maui.Storage;
 
-namespace ObjectionApp.Serve
+namespace ObjectionApp.Service
 {
 	public class FileHelperService
 	{

@@ -4,7 +4,7 @@ using System.Text.Json;
 using ObjectionApp.Model;
 using Microsoft.Maui.Networking;
 
-namespace ObjectionApp.Serve
+namespace ObjectionApp.Service
 {
 	public class HttpClientService
 	{

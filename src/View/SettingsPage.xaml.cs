@@ -30,7 +30,7 @@ public partial class SettingsPage : ContentPage
 
         // Looked up by name, but it resolves to the same control as the generated
         // BackgroundServiceControl field.
-        FindByName<SettingsCardControl>("BackgroundServiceControl").SwitchToggled += Background_Service;
+        this.FindByName<SettingsCardControl>("BackgroundServiceControl").SwitchToggled += Background_Service;
         AllowShakeImageControl.SwitchToggled += Allow_ShakeImage;
         ReplaceTextControl.SwitchToggled += ReplaceTextControl_SwitchToggled;
         CustomObjectionControls.GridTapped += Custom_Objection;

@@ -14,7 +14,8 @@ namespace ObjectionApp.Service
 		/// </summary>
 		static HttpClient sharedClient = new()
 		{
-			BaseAddress = new Uri("https://api.objection-server.example"),
+			// OBJECTION_API_URL points the app at another server, such as a local stand-in.
+			BaseAddress = new Uri(Environment.GetEnvironmentVariable("OBJECTION_API_URL") ?? "https://api.objection-server.example"),
 		};
 
 		// 请求“版本模块”

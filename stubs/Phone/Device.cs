@@ -3,6 +3,8 @@
 // facts, the app's version, a file picker and a browser answered by typed commands, and folders.
 using System.Globalization;
 using System.Reflection;
+using System.Reflection.Emit;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;
@@ -112,7 +114,37 @@ public sealed class TypedFilePicker : IFilePicker
 		Console.WriteLine($"picker: {options?.PickerTitle}");
 		var path = Next;
 		Next = null;
-		return Task.FromResult(path is null ? null : new FileResult(Path.GetFullPath(path)));
+		return Task.FromResult(path is null ? null : (FileResult)Activator.CreateInstance(ReadableFile, Path.GetFullPath(path))!);
+	}
+
+	public static Task<Stream> OpenRead(string path) => Task.FromResult<Stream>(File.OpenRead(path));
+
+	/// <summary>
+	/// A FileResult whose OpenReadAsync() reads the file: on plain net10.0 Essentials has no code
+	/// for it, and the method to override is internal, so the type is emitted with access checks off.
+	/// </summary>
+	static readonly Type ReadableFile = EmitReadableFile();
+
+	static Type EmitReadableFile()
+	{
+		var assembly = AssemblyBuilder.DefineDynamicAssembly(new AssemblyName("ReadableFiles"), AssemblyBuilderAccess.Run);
+		assembly.SetCustomAttribute(new CustomAttributeBuilder(typeof(IgnoresAccessChecksToAttribute).GetConstructor([typeof(string)])!,
+			[typeof(FileBase).Assembly.GetName().Name!]));
+		var type = assembly.DefineDynamicModule("ReadableFiles").DefineType("ReadableFile", TypeAttributes.Public | TypeAttributes.Sealed, typeof(FileResult));
+		var il = type.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, [typeof(string)]).GetILGenerator();
+		il.Emit(OpCodes.Ldarg_0);
+		il.Emit(OpCodes.Ldarg_1);
+		il.Emit(OpCodes.Call, typeof(FileResult).GetConstructor([typeof(string)])!);
+		il.Emit(OpCodes.Ret);
+		var baseOpen = typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.NonPublic | BindingFlags.Instance)!;
+		var open = type.DefineMethod(baseOpen.Name, MethodAttributes.Assembly | MethodAttributes.Virtual | MethodAttributes.HideBySig, typeof(Task<Stream>), Type.EmptyTypes);
+		il = open.GetILGenerator();
+		il.Emit(OpCodes.Ldarg_0);
+		il.Emit(OpCodes.Call, typeof(FileBase).GetProperty(nameof(FileBase.FullPath))!.GetMethod!);
+		il.Emit(OpCodes.Call, typeof(TypedFilePicker).GetMethod(nameof(OpenRead))!);
+		il.Emit(OpCodes.Ret);
+		type.DefineMethodOverride(open, baseOpen);
+		return type.CreateType();
 	}
 
 	public async Task<IEnumerable<FileResult>?> PickMultipleAsync(PickOptions? options = null) =>

@@ -77,6 +77,10 @@ public sealed class Server : IDisposable
 public sealed class Session : IDisposable
 {
 	readonly StringWriter output = new();
+
+	// A test thread blocked in `wait` must not hold back the timers the app waits on.
+	static Session() => ThreadPool.SetMinThreads(16, 16);
+
 	public string Data { get; }
 	public StandInPhone Phone { get; private set; }
 

@@ -77,39 +77,8 @@ public sealed class AppThread : SynchronizationContext, IDispatcher, IDispatcher
 		return true;
 	}
 
-	public IDispatcherTimer CreateTimer() => new Timer(this);
+	// Nothing in the app asks for a dispatcher timer.
+	public IDispatcherTimer CreateTimer() => throw new NotSupportedException("The stand-in phone has no dispatcher timer.");
 
 	public IDispatcher? GetForCurrentThread() => current;
-
-	sealed class Timer(AppThread thread) : IDispatcherTimer
-	{
-		int runs;
-		public TimeSpan Interval { get; set; }
-		public bool IsRepeating { get; set; } = true;
-		public bool IsRunning { get; private set; }
-		public event EventHandler? Tick;
-
-		public void Start()
-		{
-			IsRunning = true;
-			Schedule(++runs);
-		}
-
-		public void Stop()
-		{
-			IsRunning = false;
-			runs++;
-		}
-
-		void Schedule(int run) => thread.DispatchDelayed(Interval, () =>
-		{
-			if (run != runs)
-				return;
-			Tick?.Invoke(this, EventArgs.Empty);
-			if (IsRepeating && run == runs)
-				Schedule(run);
-			else if (run == runs)
-				IsRunning = false;
-		});
-	}
 }

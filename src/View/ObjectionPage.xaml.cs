@@ -26,6 +26,7 @@ public partial class ObjectionPage : ContentPage
     public ObjectionViewModel viewModel;
     readonly string platform = DeviceInfo.Platform.ToString();
     int facai = 1;
+    bool loadedHandlerAdded;
     IServiceProvider serviceProvider;
 
     public ObjectionPage(IServiceProvider _serviceProvider, ObjectionViewModel objectionViewModel)
@@ -40,29 +41,33 @@ public partial class ObjectionPage : ContentPage
     {
         base.OnAppearing();
 
-        // A new handler is added on every appearance; the delay lets the page lay out before any
-        // alert is shown.
-        Objection_Bubble.Loaded += async (s, e) =>
+        // The handler is added on the first appearance only; the delay lets the page lay out before
+        // any alert is shown.
+        if (!loadedHandlerAdded)
         {
-            await Task.Delay(1000);
-
-            if (IsFirstRun())
+            loadedHandlerAdded = true;
+            Objection_Bubble.Loaded += async (s, e) =>
             {
-                await PrivacyAlert();
-            }
+                await Task.Delay(1000);
 
-            // AppStart lives on the view model, so the version check and notice run once per view
-            // model, not on every return to this page.
-            if (!viewModel.AppStart)
-            {
-                await CheckVersionAsync();
-                await AppNotice();
-                viewModel.AppStart = true;
-            }
+                if (IsFirstRun())
+                {
+                    await PrivacyAlert();
+                }
 
-            // Lets the bubble fill the grid height, which is only known after layout.
-            Objection_Bubble.HeightRequest = Grid_ObjectionPage.Height;
-        };
+                // AppStart lives on the view model, so the version check and notice run once per
+                // view model, not on every return to this page.
+                if (!viewModel.AppStart)
+                {
+                    await CheckVersionAsync();
+                    await AppNotice();
+                    viewModel.AppStart = true;
+                }
+
+                // Lets the bubble fill the grid height, which is only known after layout.
+                Objection_Bubble.HeightRequest = Grid_ObjectionPage.Height;
+            };
+        }
 
         // Paired with the unsubscribe and Stop in OnDisappearing, so there are no sensor callbacks
         // while another page is shown.
@@ -111,12 +116,12 @@ public partial class ObjectionPage : ContentPage
         versionInfo = await HttpClientService.GetVersionAsync();
         // Compares the build number with the server version; any difference, higher or lower,
         // offers an update.
-        if (versionInfo != null && VersionTracking.CurrentBuild != versionInfo.Version.Trim())
+        if (versionInfo?.Version != null && VersionTracking.CurrentBuild != versionInfo.Version.Trim())
             {
                 await Task.Delay(100);
-                if (await DisplayAlert("有新版本啦！", versionInfo.Description ?? "", "立即更新", "之后再说"))
+                if (await DisplayAlert("有新版本啦！", versionInfo.Description ?? "", "立即更新", "之后再说") && !string.IsNullOrEmpty(versionInfo.DownloadLink))
                 {
-                    await Browser.OpenAsync(versionInfo.DownloadLink ?? "");
+                    await Browser.OpenAsync(versionInfo.DownloadLink);
                 }
             }
 

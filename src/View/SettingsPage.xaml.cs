@@ -259,7 +259,7 @@ public partial class SettingsPage : ContentPage
     {
         ObjectionVersionModel versionInfo = await HttpClientService.GetVersionAsync();
 
-        if (versionInfo != null)
+        if (versionInfo?.Version != null)
         {
             // A plain string comparison, so any mismatch counts as a new version, including a
             // server version lower than the current build. For example, "34" versus "35 " trimmed
@@ -267,10 +267,10 @@ public partial class SettingsPage : ContentPage
             if (VersionTracking.CurrentBuild != versionInfo.Version.Trim())
             {
                 await Task.Delay(100);
-                if (await DisplayAlert("有新版本啦！", versionInfo.Description ?? "", "立即更新", "之后再说"))
+                if (await DisplayAlert("有新版本啦！", versionInfo.Description ?? "", "立即更新", "之后再说") && !string.IsNullOrEmpty(versionInfo.DownloadLink))
                 {
-                    // An empty string is passed when the server gives no download link.
-                    await Browser.OpenAsync(versionInfo.DownloadLink ?? "", BrowserLaunchMode.SystemPreferred);
+                    // Nothing is opened when the server gives no download link.
+                    await Browser.OpenAsync(versionInfo.DownloadLink, BrowserLaunchMode.SystemPreferred);
                 }
             }
             else

@@ -31,10 +31,11 @@ public sealed class Server : IDisposable
 		Start();
 	}
 
-	public void SetVersion(string version, string notice = "0", string link = "1") =>
+	/// <param name="version">Null: the reply has no version; <paramref name="download"/> likewise.</param>
+	public void SetVersion(string? version, string notice = "0", string link = "1", string? download = "https://objection-app.example/dl.apk") =>
 		File.WriteAllText(versionFile, JsonSerializer.Serialize(new
 		{
-			Version = version, Description = "新功能", DownloadLink = "https://objection-app.example/dl.apk",
+			Version = version, Description = "新功能", DownloadLink = download,
 			Notice = notice, NoticeTitle = "公告标题", Content = "公告内容", ButtonYes = "好的", Link = link,
 		}));
 

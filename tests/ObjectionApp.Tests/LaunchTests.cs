@@ -66,9 +66,22 @@ public class LaunchTests(Server server)
 			Assert.DoesNotContain("alert:", session.Do("tap", "back", "wait 1300"));
 		}
 		server.SetVersion("34", notice: "1", link: "1");
-		using var noLink = new Session();
-		Assert.Contains("alert: 公告标题", noLink.Do("wait 1300"));
-		Assert.DoesNotContain("browser:", noLink.Do("yes", "wait 100"));
+		using (var noLink = new Session())
+		{
+			Assert.Contains("alert: 公告标题", noLink.Do("wait 1300"));
+			Assert.DoesNotContain("browser:", noLink.Do("yes", "wait 100"));
+		}
+		// A reply without a version offers no update but still shows its notice.
+		server.SetVersion(null, notice: "1");
+		using (var noVersion = new Session())
+			Assert.Contains("alert: 公告标题", noVersion.Do("wait 1300"));
+		// Without a download link, accepting the offer opens nothing.
+		server.SetVersion("35", download: null);
+		using var noDownload = new Session();
+		Assert.Contains("alert: 有新版本啦！", noDownload.Do("wait 1300"));
+		var answered = noDownload.Do("yes", "wait 100");
+		Assert.DoesNotContain("browser:", answered);
+		Assert.DoesNotContain("error:", answered);
 	}
 
 	[Fact]
@@ -81,6 +94,11 @@ public class LaunchTests(Server server)
 		server.SetVersion("35");
 		Assert.Contains("alert: 有新版本啦！", session.Do("tap CheckVersionControl", "wait 500"));
 		Assert.Contains("browser: https://objection-app.example/dl.apk", session.Do("yes", "wait 100"));
+		server.SetVersion("35", download: null);
+		Assert.Contains("alert: 有新版本啦！", session.Do("tap CheckVersionControl", "wait 500"));
+		Assert.DoesNotContain("error:", session.Do("yes", "wait 100"));
+		server.SetVersion(null);
+		Assert.Contains("toast: 网络异常，无法检查更新", session.Do("tap CheckVersionControl", "wait 500"));
 		server.Stop();
 		try
 		{

@@ -29,11 +29,8 @@ namespace ObjectionApp
             return builder.Build();
         }
 
-        [Serializable]
         private sealed class MauiServiceConfigurator
         {
-            public static Action<IFontCollection>? FontsInitializer;
-            public static Action<IEssentialsBuilder>? EssentialsInitializer;
             public static readonly MauiServiceConfigurator Instance = new();
 
             /// <summary>

@@ -10,10 +10,6 @@ namespace ObjectionApp
             InitializeComponent();
 
             serviceProvider = _serviceProvider;
-
-            // プラットフォームを識別する文字列
-            bool WinUI = platform == DevicePlatform.WinUI.ToString();
-            bool Android = platform == DevicePlatform.Android.ToString();
         }
 
         private async void Button_Clicked(object sender, EventArgs e)

@@ -26,12 +26,11 @@ namespace ObjectionApp.Service
 			// the caller.
 			try
 			{
-				using HttpResponseMessage countResponse = await sharedClient.GetAsync("objectionapp/getversion");
-				countResponse.EnsureSuccessStatusCode();
-				string jsonContent1 = await countResponse.Content.ReadAsStringAsync();
+				using HttpResponseMessage versionResponse = await sharedClient.GetAsync("objectionapp/getversion");
+				versionResponse.EnsureSuccessStatusCode();
+				string jsonContent = await versionResponse.Content.ReadAsStringAsync();
 				// Deserialize can also return null when the body is the JSON literal null.
-				ObjectionVersionModel VersionModel = JsonSerializer.Deserialize<ObjectionVersionModel>(jsonContent1);
-				return VersionModel;
+				return JsonSerializer.Deserialize<ObjectionVersionModel>(jsonContent);
 			}
 			catch (HttpRequestException)
 			{
@@ -48,8 +47,7 @@ namespace ObjectionApp.Service
 				using HttpResponseMessage countResponse = await sharedClient.GetAsync("objectionapp/addtotalinstalled");
 				countResponse.EnsureSuccessStatusCode();
 				string jsonContent = await countResponse.Content.ReadAsStringAsync();
-				ObjectionTotalModel aimaInstalledCount = JsonSerializer.Deserialize<ObjectionTotalModel>(jsonContent);
-				return aimaInstalledCount;
+				return JsonSerializer.Deserialize<ObjectionTotalModel>(jsonContent);
 			}
 			catch (HttpRequestException)
 			{

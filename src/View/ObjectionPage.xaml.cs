@@ -96,9 +96,7 @@ public partial class ObjectionPage : ContentPage
 
         if (answer == true)
         {
-            totalModel = await HttpClientService.Addtotalinstalled(); ;
-
-            _ = totalModel?.State == "ok";
+            totalModel = await HttpClientService.Addtotalinstalled();
 
             // The flag is cleared only on accept; declining shows the agreement page and the
             // prompt returns on the next run.
@@ -321,16 +319,7 @@ public partial class ObjectionPage : ContentPage
 
     private bool IsFirstRun()
     {
-        bool isFirstRun = Preferences.Get("IsFirstRun", true);
-
-        if (isFirstRun == true)
-        {
-            return true;
-        }
-        else
-        {
-            return false;
-        }
+        return Preferences.Get("IsFirstRun", true);
     }
 
     private async void Pause_Tapped(object sender, TappedEventArgs e)

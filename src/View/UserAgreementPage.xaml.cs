@@ -25,10 +25,8 @@ public partial class UserAgreementPage : ContentPage
     /// </summary>
     private async void Button_Yes(object sender, EventArgs e)
     {
-		var data = await Service.HttpClientService.Addtotalinstalled();
+		await Service.HttpClientService.Addtotalinstalled();
 
-		var signal_ok = data?.State == "ok";
-		
  		// IsFirstRun is cleared whatever the service call returned.
  		Preferences.Set("IsFirstRun", false);
 

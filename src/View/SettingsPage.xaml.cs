@@ -10,7 +10,7 @@ namespace ObjectionApp.View;
 public partial class SettingsPage : ContentPage
 {
     readonly string platform = DeviceInfo.Platform.ToString();
-    private FileHelperService filePickerService;
+    private FileHelperService fileHelperService;
     private ObjectionStateModel model;
     private IServiceProvider serviceProvider;
     private string targetFile;
@@ -18,11 +18,11 @@ public partial class SettingsPage : ContentPage
     /// <summary>
     /// serviceProvider is never assigned here, so that field stays null.
     /// </summary>
-    public SettingsPage(IServiceProvider serviceProvider, FileHelperService _filePickerService, ObjectionStateModel _model)
+    public SettingsPage(IServiceProvider serviceProvider, FileHelperService _fileHelperService, ObjectionStateModel _model)
     {
         InitializeComponent();
         
-        filePickerService = _filePickerService;
+        fileHelperService = _fileHelperService;
         model = _model;
 
         // Binding to the page itself lets XAML reference this page's members.
@@ -218,7 +218,7 @@ public partial class SettingsPage : ContentPage
             if (result != null)
             {
                 using Stream sourceStream = await result.OpenReadAsync();
-                var savedFilePath = await filePickerService.SaveFileAsync(sourceStream, result.FileName);
+                var savedFilePath = await fileHelperService.SaveFileAsync(sourceStream, result.FileName);
                 // Set only after SaveFileAsync completes, so a copy that throws leaves the earlier
                 // path in place.
                 targetFile = savedFilePath;
@@ -295,9 +295,9 @@ public partial class SettingsPage : ContentPage
     /// </summary>
     private async void Clear_Custom_File_Cache(object sender, TappedEventArgs e)
     {
-        // Deletes the copied files, but the stored "Custom…" preference paths and model fields are
-        // left unchanged.
-        filePickerService.DeleteAllMediaFiles();
+        // Deletes the copied files and the stored "Custom…" preference paths; the model fields
+        // keep their paths until the app restarts.
+        fileHelperService.DeleteAllMediaFiles();
         await Toast.Make("清除成功，请重新导入文件", ToastDuration.Long).Show();
     }
     
